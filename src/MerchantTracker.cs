@@ -179,8 +179,8 @@ namespace MerchantTracker
             RectTransform row = (RectTransform)s_lockedRow.transform;
             // A 400 wide root and a 380 wide row give a margin of 10 on each side.
             float margin = (root.rect.width - row.rect.width) / 2f;
-            // With 5 rows and spacing 30 the row sits at y = -150 - margin, right under the fifth.
-            row.anchoredPosition = new Vector2(margin, rows * -gui.m_itemSpacing - margin);
+            // With 5 rows and spacing 30 the row sits at y = -150, right under the fifth.
+            row.anchoredPosition = new Vector2(margin, rows * -gui.m_itemSpacing);
 
             // One more row may not fit inside the list root, so the root grows
             // to hold it.

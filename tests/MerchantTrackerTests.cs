@@ -48,6 +48,36 @@ public class MerchantTrackerTests : System.IDisposable
     }
 
     [Fact]
+    public void Marker_OnceOnUnknownWares()
+    {
+        Sell("Stone");
+        _trader.m_items.Add(new Trader.TradeItem());
+        Load("LockedWaresRow = false");
+        Rows();
+        Assert.Equal(new[] { "Wood <color=#ffb347>new</color>", "Stone", null }, Rows());
+    }
+
+    [Fact]
+    public void LockedRow_CountsWaresBehindUnsetKeysThePlayerCannotBuy()
+    {
+        Sell("Axe", "set");
+        Sell("Belt", "unset", "bought");
+        Sell("Silver", "silver_key", "not bought");
+        Load("NewMarker = false");
+        Rows();
+        Assert.Equal(new[] { "Wood", "Axe", "Belt", "Only Odin knows what else Haldor will sell (2)" }, Rows());
+
+        Transform row = _store.m_listRoot.Cast<Transform>().Last();
+        Assert.Equal((Color.grey, FontStyles.Italic), (Name(row).color, Name(row).fontStyle));
+        Assert.Null(row.GetComponent<MonoBehaviour>()); // no Button, no UITooltip
+        Assert.False(row.Find("icon").gameObject.activeSelf || row.Find("coins").gameObject.activeSelf);
+        Assert.Equal((new Vector2(10f, -90f), 120f), (((RectTransform)row).anchoredPosition, _store.m_listRoot.rect.height));
+
+        ZoneSystem.instance.m_globalKeys.UnionWith(["iron_key", "silver_key"]);
+        Assert.Equal(5, Rows().Length);
+    }
+
+    [Fact]
     public void Unload_LeavesLaterRebuildsToTheGame()
     {
         Load();
